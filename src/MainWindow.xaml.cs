@@ -40,6 +40,7 @@ namespace ProjetoSeldetia
 
                 if (selectedFolders.Length > 1)
                 {
+                    TextBoxPath.Text = "";
                     foreach (var item in selectedFolders)
                     {
                         TextBoxPath.Text += $"{"\""}{item}\n";
