@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace ProjetoSeldetia
@@ -19,18 +20,26 @@ namespace ProjetoSeldetia
         }
 
         /// <summary>
-        /// Returns null for non-.xml paths, for NfeInutilizacao files and for any file containing
-        /// dhEvento. Only the first element with each tag name is used.
+        /// Returns null for non-.xml paths, for malformed XML, for NfeInutilizacao files, for any file
+        /// containing dhEvento and for files lacking the value, date, number or series. Only the
+        /// first element with each tag name is used.
         /// </summary>
         public static NotaFiscal LerNota(string path)
         {
-            if (path.EndsWith(".xml"))
+            if (path.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
             {
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
                 // XmlResolver is set to null before Load, so external resources are not fetched
                 // while parsing.
-                doc.Load(path);
+                try
+                {
+                    doc.Load(path);
+                }
+                catch (XmlException)
+                {
+                    return null;
+                }
 
                 NotaFiscal nota = new NotaFiscal();
 
@@ -56,10 +65,10 @@ namespace ProjetoSeldetia
                 if (cancelada != null)
                     return null;
 
-                if (dhEvento == null)
+                if (dhEvento == null && valorAuxiliar != null && emissao != null && notaAuxiliar != null && serie != null)
                 {
-                    // The parsed text is divided by 100; for example, "12345" becomes 123.45.
-                    nota.ValorTotal = double.Parse(valorAuxiliar.InnerText) / 100;
+                    // The XML writes the value with a dot as the decimal separator, in any culture.
+                    nota.ValorTotal = double.Parse(valorAuxiliar.InnerText, CultureInfo.InvariantCulture);
                     nota.Emissão = DateTime.Parse(emissao.InnerText);
                     nota.Nota = notaAuxiliar.InnerText;
                     nota.Serie = serie.InnerText;

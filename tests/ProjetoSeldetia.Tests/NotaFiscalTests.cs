@@ -11,7 +11,7 @@ namespace ProjetoSeldetia.Tests
 
         public NotaFiscalTests()
         {
-            // The users' culture, on which the value parsing and the "R$" formats depend.
+            // The users' culture, on which the "R$" formats depend.
             CultureInfo.CurrentCulture = new CultureInfo("pt-BR");
         }
 
@@ -47,12 +47,17 @@ namespace ProjetoSeldetia.Tests
             Assert.Equal("4521", dto.Nota);
             Assert.Equal("1", dto.Serie);
             Assert.Equal("R$ 1.234,50", dto.ValorTotal);
+
+            // The value is read the same where the dot is the decimal separator.
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Assert.Equal(1234.5, NotaFiscal.LerNota(path).ValorTotal, 6);
         }
 
         [Fact]
         public void LerNota_CTeEDocumentoMisto_EscolhemNumeroEValor()
         {
-            string cte = Escreva("cte.xml",
+            // An upper-case extension, which the folder search on Windows also returns.
+            string cte = Escreva("CTE.XML",
                 "<serie>2</serie><nCT>77</nCT><dhEmi>2026-03-15T12:00:00-03:00</dhEmi><vTPrest>350.00</vTPrest>");
             string misto = Escreva("misto.xml",
                 "<serie>3</serie><nNF>10</nNF><nCT>20</nCT><dhEmi>2026-03-15T12:00:00-03:00</dhEmi>" +
@@ -80,6 +85,8 @@ namespace ProjetoSeldetia.Tests
             Assert.Null(NotaFiscal.LerNota(texto));
             Assert.Null(NotaFiscal.LerNota(inutilizacao));
             Assert.Null(NotaFiscal.LerNota(evento));
+            Assert.Null(NotaFiscal.LerNota(Escreva("outro.xml", "<nNF>7</nNF>")));
+            Assert.Null(NotaFiscal.LerNota(Escreva("quebrado.xml", "<nNF>8")));
         }
     }
 }
