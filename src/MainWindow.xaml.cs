@@ -43,7 +43,7 @@ namespace ProjetoSeldetia
                     TextBoxPath.Text = "";
                     foreach (var item in selectedFolders)
                     {
-                        TextBoxPath.Text += $"{"\""}{item}\n";
+                        TextBoxPath.Text += $"\"{item}\n";
                     }
 
                     TextBoxPath.Foreground = new SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 0, 0));
