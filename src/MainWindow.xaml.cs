@@ -46,14 +46,14 @@ namespace ProjetoSeldetia
                         TextBoxPath.Text += $"\"{item}\n";
                     }
 
-                    TextBoxPath.Foreground = new SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 0, 0));
+                    TextBoxPath.Foreground = new SolidColorBrush(Colors.Red);
                 }
 
                 if (selectedFolders.Length == 1)
                 {
                     TextBoxPath.Text = selectedFolders[0];
 
-                    TextBoxPath.Foreground = new SolidColorBrush(System.Windows.Media.Color.FromRgb(0, 0, 0));
+                    TextBoxPath.Foreground = new SolidColorBrush(Colors.Black);
                 }
                 CalculeNotas();
             }
