@@ -171,8 +171,7 @@ namespace ProjetoSeldetia
         /// </summary>
         private void HyperlinkRequestNavigate(object sender, RequestNavigateEventArgs e)
         {
-            string relativeUrl = e.Uri.AbsoluteUri;
-            Process.Start(new ProcessStartInfo(relativeUrl) { UseShellExecute = true });
+            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
             e.Handled = true;
         }
 
