@@ -146,11 +146,11 @@ namespace ProjetoSeldetia
             // Only the positive section has the "R$ " prefix; for example, 1234.5 shows as "R$
             // 1,234.50" with the current culture's separators.
             TextBoxTotal.Text = TotalNotas.ToString("R$ #,##0.00;-#,##0.00");
-            TextBoxQtdNotas.Text = notaFiscalDtos.Count().ToString();
+            TextBoxQtdNotas.Text = notaFiscalDtos.Count.ToString();
             progressdialog.Close();
 
             // The copy buttons are enabled only when at least one document was listed.
-            if ((dataGridNotas.Items.Count) > 0)
+            if (dataGridNotas.Items.Count > 0)
             {
                 Button_CopyPath.IsEnabled = true;
                 Button_CopyTotal.IsEnabled = true;
